@@ -169,7 +169,7 @@ namespace Equiper
 
             if (eScreenshots.Text == "")
             {
-                eScreenshots.Text = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Black Desert\\ScreenShot";
+                eScreenshots.Text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Black Desert", "ScreenShot");
             }
             if (ePath.Text == "")
             {
@@ -184,7 +184,7 @@ namespace Equiper
             string processName = System.IO.Path.GetFileName(Process.GetCurrentProcess().MainModule.FileName);
             if (processName.Substring(0,1) == "_")
             {
-                System.IO.File.Copy(System.IO.Directory.GetCurrentDirectory() + "\\" + processName, System.IO.Directory.GetCurrentDirectory() + "\\Equiper.exe", true);
+                System.IO.File.Copy(Path.Combine(System.IO.Directory.GetCurrentDirectory(), processName), Path.Combine(System.IO.Directory.GetCurrentDirectory(), "Equiper.exe"), true);
             }
 
             this.eText.MaxLength = MaxTextLen;
@@ -575,11 +575,11 @@ namespace Equiper
                 source.Dispose();
 
 
-                if (isHistory.Checked && File.Exists(ePath.Text + "\\screen.png"))
+                if (isHistory.Checked && File.Exists(Path.Combine(ePath.Text, "screen.png")))
                 {
                     while (true)
                     {
-                        if (File.Exists(ePath.Text + "\\screen" + Counter.ToString() + ".png"))
+                        if (File.Exists(Path.Combine(ePath.Text, "screen" + Counter.ToString() + ".png")))
                         {
                             Counter++;
                         }
@@ -588,12 +588,12 @@ namespace Equiper
                     };
 
 
-                    File.Copy(ePath.Text + "\\screen.png", ePath.Text + "\\screen" + Counter.ToString() + ".png", true);
+                    File.Copy(Path.Combine(ePath.Text, "screen.png"), Path.Combine(ePath.Text, "screen" + Counter.ToString() + ".png"), true);
                     Counter++;
                     SaveSettings();
                 }
 
-                img.Save(ePath.Text + "\\screen.png");
+                img.Save(Path.Combine(ePath.Text, "screen.png"));
 
                 Play("done");
             }
@@ -790,7 +790,7 @@ namespace Equiper
             try
             {
                 System.Media.SoundPlayer sfx = new System.Media.SoundPlayer();
-                sfx.SoundLocation = "sound\\" + name + ".wav";
+                sfx.SoundLocation = Path.Combine("sound", name + ".wav");
                 sfx.Play();
             }
             catch
@@ -1704,6 +1704,7 @@ namespace Equiper
             this.Controls.Add(this.btnSave);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "Form1";
+            this.ShowInTaskbar = false;
             this.Text = "drariVo Equiper";
             this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Form1_FormClosing);
