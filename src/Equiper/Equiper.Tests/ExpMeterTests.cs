@@ -90,8 +90,8 @@ namespace Equiper.Tests
                 Form1Fixture.WaitFor(() => !Application.OpenForms.OfType<FormExp>().Any(), "FormExp to close");
             }
             // what is not a number was passed over: 41.5 is the first percent noted
-            Form1Fixture.WaitFor(() => app.Get<double>("lastExp") == 41.5, "the typed percent");
-            Assert.Equal("Сейчас опыта: " + 41.5 + "%", tray.BalloonTipText);
+            Form1Fixture.WaitFor(() => tray.BalloonTipText == "Сейчас опыта: " + 41.5 + "%", "the typed percent");
+            Assert.Equal(41.5, app.Get<double>("lastExp"));
             Assert.NotEqual(Point.Empty, Properties.Settings.Default.FormExpLocation);
 
             Properties.Settings.Default.FormExpInfoLocation = new Point(70, 80);

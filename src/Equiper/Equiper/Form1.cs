@@ -865,6 +865,11 @@ namespace Equiper
 
         private void ShowMsg(string text, string title = "drariVo Equiper", int timeout = 6000)
         {
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke((Action)(() => ShowMsg(text, title, timeout)));
+                return;
+            }
             this.notifyIcon1.Visible = true;
             this.notifyIcon1.BalloonTipText = text;
             this.notifyIcon1.BalloonTipIcon = ToolTipIcon.Info;
