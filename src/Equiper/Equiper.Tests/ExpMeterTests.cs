@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -76,7 +78,14 @@ namespace Equiper.Tests
 
             foreach (string typed in new[] { "не число", "41,5" })
             {
-                app.Drop(Form1Fixture.Screenshot(40), "manual" + typed.Length + ".png");
+                // the watcher reports the same written screenshot twice: it is taken once, so one dialog
+                string written = Path.GetTempFileName(), file = Path.Combine(app.GameDir, "manual" + typed.Length + ".png");
+                Form1Fixture.Screenshot(40).Save(written, ImageFormat.Png);
+                File.SetLastWriteTime(written, new DateTime(2026, 12, 1));
+                File.Move(written, file);
+                File.SetLastWriteTime(file, new DateTime(2026, 12, 1));
+                Thread.Sleep(200);
+                File.SetLastWriteTime(file, new DateTime(2026, 12, 1));
                 FormExp dialog = null;
                 Form1Fixture.WaitFor(() => (dialog = Application.OpenForms.OfType<FormExp>().FirstOrDefault()) != null, "FormExp");
                 dialog.Invoke((Action)(() =>
@@ -88,6 +97,8 @@ namespace Equiper.Tests
                     Form1Fixture.Field<Button>(dialog, "btnOk").PerformClick();
                 }));
                 Form1Fixture.WaitFor(() => !Application.OpenForms.OfType<FormExp>().Any(), "FormExp to close");
+                Thread.Sleep(2000);
+                Assert.Empty(Application.OpenForms.OfType<FormExp>());
             }
             // what is not a number was passed over: 41.5 is the first percent noted
             Form1Fixture.WaitFor(() => tray.BalloonTipText == "Сейчас опыта: " + 41.5 + "%", "the typed percent");

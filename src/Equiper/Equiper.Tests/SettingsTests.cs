@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -48,6 +51,23 @@ namespace Equiper.Tests
             Properties.Settings.Default.Reload();
             Assert.Equal("", Properties.Settings.Default.eText);
             Assert.True(Properties.Settings.Default.flagTextChanged);
+
+            // "Настройки" in the tray shows the window with what is typed and not saved yet; closing it hides it,
+            // a shutdown of the system closes it
+            app.Ui(() => app.Get<TextBox>("eText").Text = "не сохранено");
+            app.Form.BeginInvoke((Action)(() => app.Get<ToolStripMenuItem>("ShowToolStripMenuItem").PerformClick()));
+            Form1Fixture.WaitFor(() => app.Form.Visible, "the settings window");
+            var shutdown = new FormClosingEventArgs(CloseReason.WindowsShutDown, false);
+            app.Ui(() =>
+            {
+                Assert.Equal("не сохранено", app.Get<TextBox>("eText").Text);
+                app.Form.Close();
+                Assert.False(app.Form.Visible);
+                typeof(Form1).GetMethod("Form1_FormClosing", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.Form, new object[] { app.Form, shutdown });
+                app.Get<TextBox>("eText").Text = "";
+            });
+            Assert.False(shutdown.Cancel);
+            Assert.Contains(app.Form, Application.OpenForms.Cast<Form>());
         }
 
         [Fact]

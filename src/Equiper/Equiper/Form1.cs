@@ -30,6 +30,7 @@ namespace Equiper
         private FormExpInfo expInfo;
 
         volatile private bool isClosing = false;
+        private bool isLoaded = false;
         volatile private bool isDebug = false;
         volatile private bool isDeleteGameScreens = false;
         private double mainTreshhold = 0.65;
@@ -39,6 +40,9 @@ namespace Equiper
 
         private CancellationTokenSource cts = new CancellationTokenSource();
         private FileSystemWatcher watcher = new FileSystemWatcher();
+        private object workLock = new object();
+        private string lastFile = "";
+        private DateTime lastFileTime;
 
         private ContextMenuStrip contextMenuStrip1;
         private IContainer components = null;
@@ -119,6 +123,13 @@ namespace Equiper
 
         private void Form1_Load(object sender, EventArgs e)
         {
+            //Mono вызывает Load заново, когда пересоздаёт окно (ShowInTaskbar при показе настроек)
+            if (isLoaded)
+            {
+                return;
+            }
+            isLoaded = true;
+
             this.Visible = false;
             this.ShowInTaskbar = false;
 
@@ -192,10 +203,12 @@ namespace Equiper
 
         }
 
+        private static Mutex instanceMutex;
+
         private static bool IsSingleInstance()
         {
             bool createdNew;
-            Mutex m = new Mutex(true, "MY_UNIQUE_MUTEX_EQUIPER", out createdNew);
+            instanceMutex = new Mutex(true, "MY_UNIQUE_MUTEX_EQUIPER", out createdNew);
             return createdNew;
         }
 
@@ -272,7 +285,21 @@ namespace Equiper
 
         private void OnChanged(object source, FileSystemEventArgs e)
         {
-            var t = Task.Run(() => workThreadRun(cts.Token, e.FullPath, true)
+            var t = Task.Run(() =>
+            {
+                //игра пишет скрин частями и на каждую часть приходит событие: скрины по одному, а уже взятый и не изменённый файл пропускаем
+                lock (workLock)
+                {
+                    DateTime fileTime = File.GetLastWriteTime(e.FullPath);
+                    if (e.FullPath == lastFile && (fileTime == lastFileTime || !File.Exists(e.FullPath)))
+                    {
+                        return;
+                    }
+                    lastFile = e.FullPath;
+                    lastFileTime = fileTime;
+                    workThreadRun(cts.Token, e.FullPath, true);
+                }
+            }
             , cts.Token);
         }
 
@@ -830,7 +857,7 @@ namespace Equiper
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
             
-            if(!isClosing)
+            if(!isClosing && e.CloseReason == CloseReason.UserClosing)
             {
                 e.Cancel = true;
                 this.Hide();
