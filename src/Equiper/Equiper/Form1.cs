@@ -834,23 +834,23 @@ namespace Equiper
         private MatchResult findIn(Mat screen, Mat template)
         {
             Mat res_32f = screen.MatchTemplate(template, MatchTemplateMethod.CCoeffNormed);
-            Point minloc, maloc;
-            double score, score2;
-            res_32f.MinMaxLoc(out score, out score2, out minloc, out maloc);
+            Point minLoc, maxLoc;
+            double minScore, maxScore;
+            res_32f.MinMaxLoc(out minScore, out maxScore, out minLoc, out maxLoc);
             res_32f.Dispose();
-            return new MatchResult(maloc.X, maloc.Y, score2);
+            return new MatchResult(maxLoc.X, maxLoc.Y, maxScore);
         }
 
         private MatchResult findInRegion(Mat screen, Mat template, Rect roi)
         {
-            Mat screenClone = screen.SubMat(roi);
-            Mat res_32f = screenClone.MatchTemplate(template, MatchTemplateMethod.CCoeffNormed);
-            screenClone.Dispose();
-            Point minloc, maloc;
-            double score, score2;
-            res_32f.MinMaxLoc(out score, out score2, out minloc, out maloc);
+            Mat screenRegion = screen.SubMat(roi);
+            Mat res_32f = screenRegion.MatchTemplate(template, MatchTemplateMethod.CCoeffNormed);
+            screenRegion.Dispose();
+            Point minLoc, maxLoc;
+            double minScore, maxScore;
+            res_32f.MinMaxLoc(out minScore, out maxScore, out minLoc, out maxLoc);
             res_32f.Dispose();
-            return new MatchResult(maloc.X + roi.X, maloc.Y + roi.Y, score2);
+            return new MatchResult(maxLoc.X + roi.X, maxLoc.Y + roi.Y, maxScore);
         }
 
 
