@@ -635,14 +635,14 @@ namespace Equiper
         {
             var morfInner = Cv2.GetStructuringElement(StructuringElementShape.Rect, new Size(1, 2));
 
-            Mat gauss = Mat.FromImageData(Form1.ImageToByte(img), LoadMode.Color);
+            Mat bgr = Mat.FromImageData(Form1.ImageToByte(img), LoadMode.Color);
 
-            Mat image = gauss.CvtColor(ColorConversion.BgrToHsv);
+            Mat hsv = bgr.CvtColor(ColorConversion.BgrToHsv);
 
-            Mat res_fon = gauss.InRange(new CvScalar((double)minB_, (double)minG_, (double)minR_), new CvScalar((double)maxB_, (double)maxG_, (double)maxR_));
+            Mat res_fon = bgr.InRange(new CvScalar(minB_, minG_, minR_), new CvScalar(maxB_, maxG_, maxR_));
             Cv2.BitwiseNot(res_fon, res_fon);
 
-            Mat res = image.InRange(new CvScalar(minH_, minS_, minV_), new CvScalar(maxH_, maxS_, maxV_));
+            Mat res = hsv.InRange(new CvScalar(minH_, minS_, minV_), new CvScalar(maxH_, maxS_, maxV_));
 
             Mat res2 = new Mat();
             Cv2.BitwiseOr(res_fon, res, res2);
@@ -650,17 +650,17 @@ namespace Equiper
 
             if (isDebug)
             {
-                Cv2.ImShow("Source", gauss);
+                Cv2.ImShow("Source", bgr);
 
-                Cv2.ImShow("HSV", image);
+                Cv2.ImShow("HSV", hsv);
 
                 Cv2.ImShow("THSV", res);
                 Cv2.ImShow("Threshold", res_fon);
 
                 Cv2.ImShow("result", res2);
             }
-            gauss.Dispose();
-            image.Dispose();
+            bgr.Dispose();
+            hsv.Dispose();
             res.Dispose();
             res_fon.Dispose();
             morfInner.Dispose();
