@@ -16,7 +16,6 @@ namespace OpenCvSharp
     public enum Interpolation { Linear = 1 }
     public enum MatchTemplateMethod { CCoeffNormed = 5 }
     public enum ColorConversion { BgrToHsv = 40 }
-    public enum StructuringElementShape { Rect = 0 }
 
     [StructLayout(LayoutKind.Sequential)]
     public struct CvScalar
@@ -38,7 +37,6 @@ namespace OpenCvSharp
         [DllImport(Core)] public static extern void cvReleaseMat(ref IntPtr mat);
         [DllImport(Core)] public static extern IntPtr cvGetSubRect(IntPtr arr, IntPtr submat, Rect rect);
         [DllImport(Core)] public static extern void cvGetRawData(IntPtr arr, out IntPtr data, out int step, IntPtr roiSize);
-        [DllImport(Core)] public static extern void cvSet(IntPtr arr, CvScalar value, IntPtr mask);
         [DllImport(Core)] public static extern void cvNot(IntPtr src, IntPtr dst);
         [DllImport(Core)] public static extern void cvOr(IntPtr src1, IntPtr src2, IntPtr dst, IntPtr mask);
         [DllImport(Core)] public static extern void cvInRangeS(IntPtr src, CvScalar lower, CvScalar upper, IntPtr dst);
@@ -223,13 +221,6 @@ namespace OpenCvSharp.CPlusPlus
 
     public static class Cv2
     {
-        public static Mat GetStructuringElement(StructuringElementShape shape, Size ksize)
-        {
-            var element = new Mat(ksize.Height, ksize.Width, Mat.Type8UC1);
-            NativeMethods.cvSet(element.ptr, new CvScalar(1, 1, 1), IntPtr.Zero);
-            return element;
-        }
-
         public static void BitwiseNot(Mat src, Mat dst)
         {
             NativeMethods.cvNot(src.ptr, Prepare(src, dst).ptr);

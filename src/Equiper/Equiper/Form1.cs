@@ -633,8 +633,6 @@ namespace Equiper
 
         private Bitmap clearImage(Bitmap img, int size = 0, bool isDebug = false)
         {
-            var morfInner = Cv2.GetStructuringElement(StructuringElementShape.Rect, new Size(1, 2));
-
             Mat bgr = Mat.FromImageData(Form1.ImageToByte(img), LoadMode.Color);
 
             Mat hsv = bgr.CvtColor(ColorConversion.BgrToHsv);
@@ -663,7 +661,6 @@ namespace Equiper
             hsv.Dispose();
             res.Dispose();
             res_fon.Dispose();
-            morfInner.Dispose();
 
             Bitmap result = res2.ToBitmap();
 
