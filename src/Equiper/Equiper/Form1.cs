@@ -285,7 +285,7 @@ namespace Equiper
 
         private void OnChanged(object source, FileSystemEventArgs e)
         {
-            var t = Task.Run(() =>
+            Task.Run(() =>
             {
                 //игра пишет скрин частями и на каждую часть приходит событие: скрины по одному, а уже взятый и не изменённый файл пропускаем
                 lock (workLock)
@@ -317,14 +317,13 @@ namespace Equiper
                     }
                 }
             }
-            catch (FileNotFoundException ex)
+            catch (FileNotFoundException)
             {
                 MessageBox.Show("File not found");
                 return;
             }
 
-            Bitmap source;
-            source = new Bitmap(filename);
+            Bitmap source = new Bitmap(filename);
 
 
 
@@ -399,7 +398,6 @@ namespace Equiper
                         double exps = percent - lastExp;
 
                         int elapsed = (int)Math.Truncate(swExp.ElapsedMilliseconds / 1000.0);
-                        double elapsedMin = elapsed / 60;
                         double expPerHour = exps * 3600 / elapsed;
                         lastExp = percent;
                         swExp.Restart();
@@ -593,7 +591,7 @@ namespace Equiper
                     Font fontPercent = new Font("Arial", (int)(16 * scale));
                     SizeF wPercent = g.MeasureString(strText, fontPercent);
 
-                    g.DrawString(strText, new Font("Arial", (int)(16 * scale)), Brushes.Yellow, (int)(((dw - (45 * scale)) / 2) - (wPercent.Width / 2)), (int)(113 * scale));
+                    g.DrawString(strText, fontPercent, Brushes.Yellow, (int)(((dw - (45 * scale)) / 2) - (wPercent.Width / 2)), (int)(113 * scale));
                 }
                 
 
@@ -859,10 +857,6 @@ namespace Equiper
                 e.Cancel = true;
                 this.Hide();
             }
-            else
-            {
-                
-            }
         }
 
         private void notifyIcon1_MouseDoubleClick(object sender, MouseEventArgs e)
@@ -1058,7 +1052,7 @@ namespace Equiper
         {
             using (var engine = new Tesseract.TesseractEngine(@"./tessdata", "eng", Tesseract.EngineMode.TesseractAndCube))
             {
-                bool bl = engine.SetVariable("tessedit_char_whitelist", "0123456789");
+                engine.SetVariable("tessedit_char_whitelist", "0123456789");
 
                 using (var page = engine.Process(bmp, Tesseract.PageSegMode.SingleWord))
                 {
