@@ -460,10 +460,10 @@ namespace Equiper
                     return;
                 }
 
-                Mat templeteInventory = new Mat("gfx/inventory.png", LoadMode.Color);
-                templeteInventory = templeteInventory.Resize(new Size(templeteInventory.Width * scale, templeteInventory.Height * scale), 0, 0, Interpolation.Linear);
+                Mat templateInventory = new Mat("gfx/inventory.png", LoadMode.Color);
+                templateInventory = templateInventory.Resize(new Size(templateInventory.Width * scale, templateInventory.Height * scale), 0, 0, Interpolation.Linear);
 
-                MatchResult resultInventory = findIn(screen, templeteInventory);
+                MatchResult resultInventory = findIn(screen, templateInventory);
 
                 if (resultInventory.score < mainTreshhold)
                 {
@@ -472,10 +472,10 @@ namespace Equiper
                     return;
                 }
 
-                Mat templeteInfo = new Mat("gfx/info.png", LoadMode.Color);
-                templeteInfo = templeteInfo.Resize(new Size(templeteInfo.Width * scale, templeteInfo.Height * scale), 0, 0, Interpolation.Linear);
+                Mat templateInfo = new Mat("gfx/info.png", LoadMode.Color);
+                templateInfo = templateInfo.Resize(new Size(templateInfo.Width * scale, templateInfo.Height * scale), 0, 0, Interpolation.Linear);
 
-                MatchResult resultInfo = findIn(screen, templeteInfo);
+                MatchResult resultInfo = findIn(screen, templateInfo);
 
                 if (resultInfo.score < mainTreshhold)
                 {
@@ -709,7 +709,7 @@ namespace Equiper
             LockBitmap LockSourceImage = new LockBitmap(source);
             LockSourceImage.LockBits();
             int w = LockSourceImage.Width;
-            double maxPercent = w;
+            double filledWidth = w;
             int x = 5;
 
 
@@ -717,7 +717,7 @@ namespace Equiper
             {
                 if (LockSourceImage.GetPixel(x, 2).R < 200)
                 {
-                    maxPercent = x-5;
+                    filledWidth = x-5;
                     break;
                 }
 
@@ -725,7 +725,7 @@ namespace Equiper
             // Unlock bits
             LockSourceImage.UnlockBits();
 
-            double p = (maxPercent * 100) / w;
+            double p = (filledWidth * 100) / w;
             return p;
 
         }
@@ -978,9 +978,9 @@ namespace Equiper
                 {
                     reader.Close();
                 }
-                Version d = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+                Version currentVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
 
-                if (d.CompareTo(version) < 0)
+                if (currentVersion.CompareTo(version) < 0)
                 {
                     if (MessageBox.Show("New version available: " + version.ToString()
                         + "\nСкачать новую версию сейчас?", "Update", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
