@@ -154,13 +154,13 @@ namespace Equiper
             }
 
 
-            eScreenshots.Text = Properties.Settings.Default.eScreenshots.ToString();
-            ePath.Text = Properties.Settings.Default.ePath.ToString();
+            eScreenshots.Text = Properties.Settings.Default.eScreenshots;
+            ePath.Text = Properties.Settings.Default.ePath;
 
             this.trackScale.Value = Properties.Settings.Default.trackScale;
             this.lScale.Text = this.trackScale.Value.ToString();
 
-            this.eText.Text = Properties.Settings.Default.eText.ToString();
+            this.eText.Text = Properties.Settings.Default.eText;
             if (this.eText.Text == "" && !Properties.Settings.Default.flagTextChanged)
             {
                 this.eText.Text = "http://bdo.selsalio.example";
