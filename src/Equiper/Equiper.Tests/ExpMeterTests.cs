@@ -4,6 +4,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -67,6 +68,8 @@ namespace Equiper.Tests
                 // the user closes the meter window
                 var expInfo = app.Get<FormExpInfo>("expInfo");
                 expInfo?.Invoke((Action)expInfo.Close);
+                // its thread ends before the next reset looks at it: "Сброс" would wait on a window that no longer pumps
+                Form1Fixture.WaitFor(() => app.Get<Task>("expInfoUIThread")?.IsCompleted != false, "the meter window's thread");
             }
         }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -55,8 +56,15 @@ namespace Equiper.Tests
             // "Настройки" in the tray shows the window with what is typed and not saved yet; closing it hides it,
             // a shutdown of the system closes it
             app.Ui(() => app.Get<TextBox>("eText").Text = "не сохранено");
-            app.Form.BeginInvoke((Action)(() => app.Get<ToolStripMenuItem>("ShowToolStripMenuItem").PerformClick()));
-            Form1Fixture.WaitFor(() => app.Form.Visible, "the settings window");
+            // the click recreates the window under Mono: the test goes on once the click is over
+            var shown = new ManualResetEvent(false);
+            app.Form.BeginInvoke((Action)(() =>
+            {
+                app.Get<ToolStripMenuItem>("ShowToolStripMenuItem").PerformClick();
+                shown.Set();
+            }));
+            Assert.True(shown.WaitOne(30000), "timed out waiting for the settings window");
+            Assert.True(app.Form.Visible);
             var shutdown = new FormClosingEventArgs(CloseReason.WindowsShutDown, false);
             app.Ui(() =>
             {
